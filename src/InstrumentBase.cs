@@ -365,9 +365,8 @@ namespace Agilent.Etms.MeasurementDrivers.SS
         /// <returns>None</returns>
         public virtual void QueryDevice(string command, out int readBuf)
 		{
-            // The reply goes through Convert.ToInt16, so replies outside -32768..32767, or
-            // non-integer text, throw.
-            readBuf = Convert.ToInt16(this.QueryDevice(command));
+            // The reply goes through Convert.ToInt32, so non-integer text throws.
+            readBuf = Convert.ToInt32(this.QueryDevice(command));
 		}
 
 

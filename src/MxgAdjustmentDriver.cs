@@ -49,15 +49,16 @@ using System.Text;
             get
             {
                 WriteDevice(":POW:ATT:AUTO?");
-                return ReadDevice() == "1";
+                return ReadDevice() == "0";
             }
             set
             {
-                // True sends AUTO 1. AttenHoldState uses the opposite sense on the same SCPI node.
+                // Hold means automatic attenuation is off, so true sends AUTO 0, as AttenHoldState
+                // does on the same SCPI node.
                 if (value == true)
-                    WriteDevice(":POW:ATT:AUTO 1");
-                else
                     WriteDevice(":POW:ATT:AUTO 0");
+                else
+                    WriteDevice(":POW:ATT:AUTO 1");
             }
         }
 
@@ -458,21 +459,24 @@ using System.Text;
 
         public void LockLatch(string latchName)
         {
-            // This writes the selection directly and leaves mLastAccessedLatchName unchanged. A
-            // later SelectLatch for the previously cached name will not resend the selection.
+            // This writes the selection directly and records it in the selection cache, so a
+            // later SelectLatch for another name resends the selection.
             WriteDevice(string.Format("diag:latch:select \"{0}\"", latchName));
+            mLastAccessedLatchName = latchName;
             WriteDevice("SERV:PROD:LATC:LOCK 1");
         }
 
         public void UnlockLatch(string latchName)
         {
             WriteDevice(string.Format("diag:latch:select \"{0}\"", latchName));
+            mLastAccessedLatchName = latchName;
             WriteDevice("SERV:PROD:LATC:LOCK 0");
         }
 
         public bool LockLatchState(string latchName)
         {
             WriteDevice(string.Format("diag:latch:select \"{0}\"", latchName));
+            mLastAccessedLatchName = latchName;
             return (QueryDevice("SERV:PROD:LATC:LOCK?") == "1");
         }
 
@@ -777,13 +781,12 @@ using System.Text;
         {
             get
             {
-                return QueryDevice("pow:att:bypass?") == "0";
+                return QueryDevice("pow:att:bypass?") == "1";
             }
             set
             {
-                // True sends bypass 0. The getter uses the same inversion, so a value that is
-                // written reads back unchanged.
-                WriteDevice(string.Format("pow:att:bypass {0}", value ? 0 : 1));
+                // True sends bypass 1, taking the attenuator out of the path.
+                WriteDevice(string.Format("pow:att:bypass {0}", value ? 1 : 0));
             }
         }
 
@@ -794,7 +797,7 @@ using System.Text;
             get
             {
                 if (IsDigital)
-                    return QueryDevice(":SOUR:DM:STAT?") == "0";
+                    return QueryDevice(":SOUR:DM:STAT?") == "1";
                 else
                     return false;
             }
@@ -917,6 +920,7 @@ using System.Text;
             // The trailing ';' ends the SCPI command. The 100 ms wait lets the node settle before
             // calibration starts.
             WriteDevice(string.Format("diag:bloc:abus \"{0}\";", abusNode));
+            mAbusNode = abusNode;
             MiscUtils.sleep(100);
             WriteDevice(string.Format("diag:bloc:abus:cal {0},{1}", numAverage, period));
             // Calibration gets up to 20 s. The OperationComplete result is ignored.
@@ -927,6 +931,7 @@ using System.Text;
         {
             // This is a NOP.  Must select a node, but not zero it...
             WriteDevice(string.Format("diag:bloc:abus \"{0}\";", "RF: REF_GND"));
+            mAbusNode = "RF: REF_GND";
         }
 
 

@@ -251,9 +251,10 @@ namespace Agilent.Etms.MeasurementDrivers.SS
 
         public double ReadPower()
         {
-            // The meas query starts a new measurement. FetchPower's fetc query returns the last
-            // reading without starting one. MeasPower sends the same command as ReadPower.
-            WriteDevice("meas" + mChannel + "?");
+            // The read query starts a new measurement with the settings made. FetchPower's fetc
+            // query returns the last reading without starting one; MeasPower's meas query
+            // reconfigures the meter first.
+            WriteDevice("read" + mChannel + "?");
             // The reply must parse as an invariant-culture number. Otherwise Convert throws, and
             // nothing here catches it.
             return Convert.ToDouble(ReadDevice(), CultureInfo.InvariantCulture);
