@@ -243,7 +243,9 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             }
             catch    // swallow the time out exception
             {
-                LoggingUtils.logErrorMessage("InstrumentDriverBase.cs", this.ModelNumber + " timeout occured in *OPC? query");
+                // The model is logged only as already read: asking *IDN? of a stalled instrument
+                // would throw here, or read the pending *OPC? reply as the ID.
+                LoggingUtils.logErrorMessage("InstrumentDriverBase.cs", mModelNumber + " timeout occured in *OPC? query");
                 return false;
             }
         }
@@ -300,7 +302,7 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             // that finishes on the last pass still returns true.
             if (elapsedTime.TotalMilliseconds > timeout_ms)
             {
-                LoggingUtils.logErrorMessage("InstrumentDriverBase.cs", this.ModelNumber+ " timeout occured in *OPC? query");
+                LoggingUtils.logErrorMessage("InstrumentDriverBase.cs", mModelNumber+ " timeout occured in *OPC? query");
             }
             return readDone;
         }
@@ -396,15 +398,15 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             string[] splitItems = null;
             int i = 0;
             string response = this.QueryDevice(command);
-            // readBuf is filled by index, not by Add. It must already hold at least as many
-            // elements as the reply has comma-separated values. Elements past the reply length are
-            // left unchanged.
+            // readBuf is filled by index, and values past its length are added. Elements past the
+            // reply length are left unchanged.
             splitItems = response.Split(',');
 
 
             foreach (string splitItem in splitItems)
             {
-                readBuf[i] = Convert.ToDouble(splitItem, System.Globalization.CultureInfo.InvariantCulture);
+                double value = Convert.ToDouble(splitItem, System.Globalization.CultureInfo.InvariantCulture);
+                if (i < readBuf.Count) readBuf[i] = value; else readBuf.Add(value);
                 i++;
             }
         }

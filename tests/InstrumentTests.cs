@@ -73,7 +73,7 @@ namespace Drivers.Tests
         [Fact]
         public void OperationComplete_OnASilentInstrument_IsFalseAndPutsTheTimeoutBack()
         {
-            io.SetReply("*IDN?", "Maker,N1912A,SN1,FW1");
+            // The instrument is stalled and its ID is not cached: nothing else is asked.
             io.SetReply("*OPC?");
             io.TimeOutmSec = 50;
             var driver = new PowerMeterDriver(io);
@@ -84,7 +84,7 @@ namespace Drivers.Tests
             Assert.InRange(watch.ElapsedMilliseconds, 400, 2000);
             Assert.Equal(50, io.TimeOutmSec);
             // The poll writes *OPC? once and only reads again.
-            Sent("*OPC?", "*IDN?", "*OPC?");
+            Sent("*OPC?", "*OPC?");
         }
 
         [Fact]
@@ -111,6 +111,9 @@ namespace Drivers.Tests
             var list = new List<double> { 0, 0, 9 };
             driver.QueryDevice("LIST?", ref list);
             Assert.Equal(new List<double> { 1.5, -2.5, 9 }, list);
+            var empty = new List<double>();
+            driver.QueryDevice("LIST?", ref empty);
+            Assert.Equal(new List<double> { 1.5, -2.5 }, empty);
         }
     }
 }
