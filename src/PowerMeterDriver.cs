@@ -60,7 +60,7 @@ namespace Agilent.Etms.MeasurementDrivers.SS
                             WriteDevice("init" + mChannel + ":imm");
                             break;
                         case "WithDelay":	// Set Immediate Trigger System with Auto Delay
-                            WriteDevice("init" + mChannel + ":delay:auto on");
+                            WriteDevice("trig" + mChannel + ":delay:auto on");
                             break;
                         default:
                             break;

@@ -46,7 +46,7 @@ namespace Drivers.Tests
             meter.Resolution = 2;
             meter.TriggerMode = "FreeRun";
             meter.TriggerMode = "WithDelay";
-            Sent("*IDN?", "display:window1:resolution 2", "init1:cont on", "init1:delay:auto on");
+            Sent("*IDN?", "display:window1:resolution 2", "init1:cont on", "trig1:delay:auto on");
         }
 
         [Fact]
