@@ -1233,12 +1233,13 @@ using System.Text;
                 }
                 catch { }
                 TimeSpan elapsed = DateTime.Now - startTime;
-                // About 120 s after the preset commands are sent, polling stops and an exception
-                // is thrown. The earlier timeout is not restored on that path.
+                // About 120 s after the preset commands are sent, polling stops, the earlier
+                // timeout is restored and an exception is thrown.
                 if (elapsed.TotalMilliseconds > 120000)
                 {
                     string err = "Error during DUT Power On Preset.  Failed to reestablish connection to DUT.";
                     LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, err);
+                    TimeOut_ms = tempTimout;
                     throw new Exception(err);
                 }
             } while (!opcError);

@@ -31,11 +31,12 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             get
             {
                 // The option list is read once and cached, so OptionPresent queries the instrument
-                // only on first use.
+                // only on first use. A read that fails caches nothing.
                 if (mOptions == null)
                 {
-                    mOptions = new List<string>();
-                    DirectIO.ReadDevice("diag:info:opt?", ref mOptions);
+                    List<string> options = new List<string>();
+                    DirectIO.ReadDevice("diag:info:opt?", ref options);
+                    mOptions = options;
                 }
                 return mOptions;
             }
