@@ -7,7 +7,7 @@ namespace Drivers.Tests
     public class InstrumentTests : DriverTest
     {
         [Fact]
-        public void Job01_Identify()
+        public void Identify()
         {
             io.SetReply("*IDN?", "Maker, N5182B ,MY1234, B.01.50");
             var driver = new MxgAdjustmentDriver(io);
@@ -24,7 +24,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job02_IoTimeout()
+        public void IoTimeout()
         {
             var driver = new PowerMeterDriver(io);
             io.TimeOutmSec = 1234.6;
@@ -34,7 +34,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job03_Errors()
+        public void Errors()
         {
             var driver = new PowerMeterDriver(io);
             driver.ClearStatus();
@@ -57,7 +57,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job04_ResetAndWait()
+        public void ResetAndWait()
         {
             var driver = new PowerMeterDriver(io);
             driver.Reset();
@@ -88,7 +88,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job05_RawScpi()
+        public void RawScpi()
         {
             var driver = new PowerMeterDriver(io);
             driver.WriteDevice("FREQ 1 GHz");

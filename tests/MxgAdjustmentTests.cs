@@ -7,7 +7,7 @@ namespace Drivers.Tests
     public class MxgAdjustmentTests : DriverTest
     {
         [Fact]
-        public void Job09_SourceSettings()
+        public void SourceSettings()
         {
             var mxg = Mxg("N5182B");
             mxg.Frequency_MHz = 1000.5;
@@ -45,7 +45,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job10_Model()
+        public void Model()
         {
             Assert.True(Mxg("N5172B").IsDigital);
             Assert.False(Mxg("N5182A").IsuWave);
@@ -59,7 +59,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job11_AlcAndAttenuator()
+        public void AlcAndAttenuator()
         {
             var mxg = Mxg("N5182B");
             mxg.AlcHold = true;
@@ -144,7 +144,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job12_VernierLevels()
+        public void VernierLevels()
         {
             io.SetReply("DIAGnostic:BLOCk:ATTenuation:TRIP?", "-5");
             var mxg = Mxg("N5182B");
@@ -164,7 +164,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job13_IqAndArb()
+        public void IqAndArb()
         {
             var mxg = Mxg("N5182B");
             mxg.IQAttenState = IQAttenEnum.Auto_Coupled;
@@ -212,7 +212,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job14_Latches()
+        public void Latches()
         {
             var mxg = Mxg("N5182B");
             mxg.WriteLatch("RF: ATTEN", "12.5");
@@ -237,7 +237,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job15_AnalogBus()
+        public void AnalogBus()
         {
             var mxg = Mxg("N5182B");
             io.SetReply("diag:bloc:abus:aver? 10,0.5", "1.25");

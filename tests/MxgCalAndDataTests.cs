@@ -22,7 +22,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job16_CalArrays()
+        public void CalArrays()
         {
             var mxg = WithCalArrays("N5182B", "RF: RF CHAIN INDEX", 4);
             Assert.Equal(new List<string> { "RF: ALC", "RF: RF CHAIN INDEX" }, mxg.CalArrayNames());
@@ -87,7 +87,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job18_ModuleData()
+        public void ModuleData()
         {
             var mxg = Mxg("N5182B");
             io.SetReply("serv:prod:card:data? \"RF\"", "\"3,P1234,SN9,VUF1,REV2\"");
@@ -109,7 +109,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job19_BlockIo()
+        public void BlockIo()
         {
             var mxg = Mxg("N5182B");
             mxg.WriteScpiBlock("MEM:DATA \"W1\",", Encoding.ASCII.GetBytes("hello"), false);
@@ -124,7 +124,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job20_HermesLatches()
+        public void HermesLatches()
         {
             var mxg = Mxg("N5182B");
             mxg.WriteHermesLatch("FX: FX_FPGA_VERSION", 255.7);
@@ -159,7 +159,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job21_UserFlatness()
+        public void UserFlatness()
         {
             var mxg = Mxg("N5182B");
             mxg.numUserFlatnessPoints = 3;

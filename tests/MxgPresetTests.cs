@@ -7,7 +7,7 @@ namespace Drivers.Tests
     public class MxgPresetTests : DriverTest
     {
         [Fact]
-        public void Job17_Presets()
+        public void Presets()
         {
             var mxg = Mxg("N5182B");
             io.SetReply("diag:bloc:abus:aver? 1,1", "0.5");

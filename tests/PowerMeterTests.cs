@@ -13,7 +13,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job22_ConfigureAChannel()
+        public void ConfigureAChannel()
         {
             var meter = Meter("N1912A");
             meter.Channel = 2;
@@ -50,7 +50,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job23_CalibrateAndZero()
+        public void CalibrateAndZero()
         {
             var meter = Meter("N1912A");
             Assert.True(meter.CalMeter(true));
@@ -59,7 +59,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job24_ReadPower()
+        public void ReadPower()
         {
             var meter = Meter("N1912A");
             io.SetReply("read1?", "-10.5");
@@ -75,7 +75,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job25_SensorRangeType()
+        public void SensorRangeType()
         {
             var meter = Meter("N1912A");
             io.SetReply("SERV:SENS1:TYPE?", "E4412A", "h8481", "N8487CFT", "");

@@ -7,7 +7,7 @@ namespace Drivers.Tests
     public class SourceDutTests : DriverTest
     {
         [Fact]
-        public void Job06_Options()
+        public void Options()
         {
             io.SetReply("diag:info:opt?", "\"506, UNZ,1EA\"");
             var source = new SourceDutBase(io);
@@ -22,7 +22,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job07_LocalSettings()
+        public void LocalSettings()
         {
             var source = new SourceDutBase(io);
             source.Amplitude_dBm = -10.5;
@@ -42,7 +42,7 @@ namespace Drivers.Tests
         }
 
         [Fact]
-        public void Job08_PowerOnPreset()
+        public void PowerOnPreset()
         {
             var source = new SourceDutBase(io);
             io.TimeOutmSec = 3000;
