@@ -1216,9 +1216,9 @@ using System.Text;
             WriteDevice("SYST:PRES:TYPE NORMAL");
             WriteDevice("SERV:PRODUCTION:PUP");
             mAbusNode = "";
-            bool opcError;
+            bool opcAnswered;
             DateTime startTime = DateTime.Now;
-            opcError = false;
+            opcAnswered = false;
 
             // Preset might take a while. Give a few seconds to start.
             MiscUtils.sleep(10000);
@@ -1229,7 +1229,7 @@ using System.Text;
                     QueryDevice("*OPC?");
                     // The loop ends on the first *OPC? that returns without throwing, whatever the
                     // reply text is.
-                    opcError = true;
+                    opcAnswered = true;
                 }
                 catch { }
                 TimeSpan elapsed = DateTime.Now - startTime;
@@ -1242,7 +1242,7 @@ using System.Text;
                     TimeOut_ms = tempTimout;
                     throw new Exception(err);
                 }
-            } while (!opcError);
+            } while (!opcAnswered);
             // After the first answer the instrument gets 3 s more before the caller's timeout is
             // restored.
             MiscUtils.sleep(3000);
@@ -1612,11 +1612,11 @@ using System.Text;
 
             // The lookup key starts two characters past the first colon, skipping ": ". For
             // example, "BB: VERSION" gives "VERSION".
-            string t = latchName.Substring( latchName.IndexOf(':')+2);
+            string latchKey = latchName.Substring( latchName.IndexOf(':')+2);
 
             // The value is truncated to uint and sent as 8 hex digits. For example, 255 is sent as
             // "000000FF".
-            string scpi = string.Format( "diag:ext:latch \"{0}\", \"{1:X8}\"", getHermesLatchAddress(t), (uint)value  );
+            string scpi = string.Format( "diag:ext:latch \"{0}\", \"{1:X8}\"", getHermesLatchAddress(latchKey), (uint)value  );
             WriteDevice( scpi );
         }
 
@@ -1638,8 +1638,8 @@ using System.Text;
                 WriteDevice( ":diag:ext:comp:type BBSX" );
             }
 
-            string t = latchName.Substring( latchName.IndexOf( ':' ) + 2 );
-            string scpi = string.Format("diag:ext:latch? \"{0}\"", getHermesLatchAddress(t));
+            string latchKey = latchName.Substring( latchName.IndexOf( ':' ) + 2 );
+            string scpi = string.Format("diag:ext:latch? \"{0}\"", getHermesLatchAddress(latchKey));
             string resultAsString = QueryDevice(scpi);
             double resultAsDouble;
             try
