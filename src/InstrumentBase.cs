@@ -154,22 +154,19 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             // It is still bounded by the current I/O timeout.
             this.WriteDevice("*RST");
             this.WriteDevice("*OPC?");
-            string response = this.ReadDevice();
+            this.ReadDevice();
         }
 
         public virtual string GetError()
         {
-            string error = "";
-            error = this.QueryDevice(":SYST:ERR?");
-            return error;
+            return this.QueryDevice(":SYST:ERR?");
         }
 
         public virtual string GetErrorText()
         {
-            string error = "";
             string errorString = "";
 
-            error = this.GetError();
+            string error = this.GetError();
             try
             {
                 // The text after the first comma of the :SYST:ERR? reply is returned. An empty
@@ -182,10 +179,9 @@ namespace Agilent.Etms.MeasurementDrivers.SS
 
         public virtual int GetErrorNumber()
         {
-            string error = "";
             int errorNumber = 0;
 
-            error = this.GetError();
+            string error = this.GetError();
             try
             {
                 // The number before the first comma is parsed. If it cannot be parsed, 0 is
@@ -235,10 +231,9 @@ namespace Agilent.Etms.MeasurementDrivers.SS
         {
             try
             {
-                string response = "";
                 // The response content is ignored. Any reply within the current timeout counts as
                 // complete, and any exception gives false.
-                response = this.QueryDevice("*OPC?");
+                this.QueryDevice("*OPC?");
                 return true;
             }
             catch    // swallow the time out exception
@@ -283,14 +278,13 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             {
                 try
                 {
-                    string response = "";
                     if (!writeDone)
                     {
                         this.WriteDevice("*OPC?");
                         writeDone = true;
                     }
 
-                    response = this.ReadDevice();
+                    this.ReadDevice();
                     readDone = true;
                 }
                 catch {} // swallow the time out exception
@@ -338,8 +332,7 @@ namespace Agilent.Etms.MeasurementDrivers.SS
         /// byte. </returns>   
         public virtual byte[] ReadBytes(int length)
         {
-            byte[] response = DirectIO.ReadBytes(length);
-            return response;
+            return DirectIO.ReadBytes(length);
         }
         
         /// <summary>
@@ -395,12 +388,11 @@ namespace Agilent.Etms.MeasurementDrivers.SS
         /// <returns>None</returns>
         public virtual void QueryDevice(string command, ref List<double> readBuf)
         {
-            string[] splitItems = null;
             int i = 0;
             string response = this.QueryDevice(command);
             // readBuf is filled by index, and values past its length are added. Elements past the
             // reply length are left unchanged.
-            splitItems = response.Split(',');
+            string[] splitItems = response.Split(',');
 
 
             foreach (string splitItem in splitItems)

@@ -143,7 +143,7 @@ using System.Text;
         {
             get
             {
-                string response = QueryDevice(string.Format("SOURce:FREQuency?"));
+                string response = QueryDevice("SOURce:FREQuency?");
                 // The instrument reports Hz, and the result is returned in MHz.
                 return Convert.ToDouble(response, CultureInfo.InvariantCulture) / 1e6;
             }
@@ -180,7 +180,7 @@ using System.Text;
                 // of the driver.
                 if (mFrequencyMax_MHz == 0)
                 {
-                    string response = QueryDevice(string.Format(":SOURce:FREQuency:CENTer? MAX"));
+                    string response = QueryDevice(":SOURce:FREQuency:CENTer? MAX");
                     mFrequencyMax_MHz = Convert.ToDouble(response, CultureInfo.InvariantCulture) / 1e6;
                 }
                 return mFrequencyMax_MHz;
@@ -193,7 +193,7 @@ using System.Text;
             {
                 if (mFrequencyMin_MHz == 0)
                 {
-                    string response = QueryDevice(string.Format(":SOURce:FREQuency:CENTer? MIN"));
+                    string response = QueryDevice(":SOURce:FREQuency:CENTer? MIN");
                     mFrequencyMin_MHz = Convert.ToDouble(response, CultureInfo.InvariantCulture) / 1e6;
                 }
                 return mFrequencyMin_MHz;
@@ -265,12 +265,8 @@ using System.Text;
         {
             get
             {
-                string responseString = "";
-                double responseVal = 0.0f;
                 LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Query Arb Run Time Scaling factor in %");
-                responseString = QueryDevice(":RAD:ARB:RSCALING?");
-                responseVal = Convert.ToDouble(responseString, CultureInfo.InvariantCulture);
-                return responseVal;
+                return Convert.ToDouble(QueryDevice(":RAD:ARB:RSCALING?"), CultureInfo.InvariantCulture);
             }
             set
             {
@@ -284,9 +280,8 @@ using System.Text;
         {
             get
             {
-                string responseString = "";
                 LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Query status of Dual Arb waveform play back state");
-                responseString = QueryDevice(":RAD:ARB:STAT?");
+                string responseString = QueryDevice(":RAD:ARB:STAT?");
 
                 // "0" is tested first, so any reply containing both characters reports Off. A
                 // reply with neither reports Undefined.
@@ -323,12 +318,8 @@ using System.Text;
         {
             get
             {
-                string responseString = "";
-                double responseVal = 0.0f;
                 LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Query source for its baseband frequency offset in MHz.");
-                responseString = QueryDevice(":RAD:ARB:BAS:FREQ:OFFSET?");                
-                responseVal = Convert.ToDouble(responseString, CultureInfo.InvariantCulture) / 1.0e6;
-                return responseVal;
+                return Convert.ToDouble(QueryDevice(":RAD:ARB:BAS:FREQ:OFFSET?"), CultureInfo.InvariantCulture) / 1.0e6;
             }
             set
             {
@@ -366,12 +357,8 @@ using System.Text;
         {
             get
             {
-                string responseString = "";
-                double responseVal = 0.0f;
                 LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Query source for for current Arb clock rate in MHz.");
-                responseString = QueryDevice(":RAD:DMOD:ARB:SCLOCK:RATE?");
-                responseVal = Convert.ToDouble(responseString, CultureInfo.InvariantCulture) / 1.0e6;
-                return responseVal;
+                return Convert.ToDouble(QueryDevice(":RAD:DMOD:ARB:SCLOCK:RATE?"), CultureInfo.InvariantCulture) / 1.0e6;
             }
             set
             {
@@ -386,12 +373,8 @@ using System.Text;
         {
             get
             {
-                string responseString = "";
-                double responseVal = 0.0f;
                 LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Query source for for current Dual Arb Sample clock rate in MHz.");
-                responseString = QueryDevice(":RAD:ARB:SCLOCK:RATE?");
-                responseVal = Convert.ToDouble(responseString, CultureInfo.InvariantCulture) / 1.0e6;
-                return responseVal;
+                return Convert.ToDouble(QueryDevice(":RAD:ARB:SCLOCK:RATE?"), CultureInfo.InvariantCulture) / 1.0e6;
             }
             set
             {
@@ -589,14 +572,13 @@ using System.Text;
         {
             List<double> calArray = new List<double>();
             double result;
-            double units = 1;
             int elements = GetCalArraySize(calArrayName);
             for (int i = 0; i < elements; i++)
             {
                 // Size is queried first, and one query per element follows. Range checks are not
                 // applied on this path.
                 QueryDevice(string.Format("SERV:PRODUCTION:CAL? \"{0}\",{1}", calArrayName, i), out result);
-                calArray.Add(result * units);
+                calArray.Add(result);
             }
             return calArray;
 
@@ -624,9 +606,7 @@ using System.Text;
 
         public int GetCalArraySize(string calArrayName)
         {
-            string responseString = QueryDevice(string.Format("SERV:PROD:CAL:SIZE? \"{0}\"", calArrayName));
-            int responseVal = Int32.Parse(responseString);
-            return responseVal;
+            return Int32.Parse(QueryDevice(string.Format("SERV:PROD:CAL:SIZE? \"{0}\"", calArrayName)));
         }
 
         public virtual void SetCalArraySize(string calArrayName, int numberOfElements)
@@ -1396,14 +1376,11 @@ using System.Text;
 
         public bool IsWaveformInMemory(string waveformName)
         {
-            int memorySize = 0;
-            string response = "";
             string cmd = "MEM:SIZE? \"";
             cmd += waveformName;
             cmd += "\"";
                 
-            response = QueryDevice(cmd);
-            memorySize = Convert.ToInt32(response);
+            int memorySize = Convert.ToInt32(QueryDevice(cmd));
             // A size of -1 means the waveform is absent. Any other value, 0 included, counts as
             // present.
             if (memorySize == -1)

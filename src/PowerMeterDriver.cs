@@ -276,9 +276,8 @@ namespace Agilent.Etms.MeasurementDrivers.SS
         {
             get
             {
-                string read = "";
                 WriteDevice("SERV:SENS" + mChannel + ":TYPE?");
-                read = ReadDevice();
+                string read = ReadDevice();
                 // A sensor type starting with A, B, D or H (case-insensitive) or containing "CFT"
                 // (case-sensitive) is reported as single-range. Any other reply, including an
                 // empty one, counts as dual-range.
