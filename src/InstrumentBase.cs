@@ -269,7 +269,7 @@ namespace Agilent.Etms.MeasurementDrivers.SS
             bool readDone = false;
             // The caller's timeout is saved here and put back after the loop, so the short 100 ms
             // polling timeout never outlives this call.
-            int interTest_TimeOut_ms = this.TimeOut_ms;
+            int callerTimeOut_ms = this.TimeOut_ms;
             this.TimeOut_ms = 100;
 
             // The elapsed time is checked only between attempts, so the total wait can run past
@@ -290,7 +290,7 @@ namespace Agilent.Etms.MeasurementDrivers.SS
                 catch {} // swallow the time out exception
                 elapsedTime = DateTime.Now - startTime;
             }
-            this.TimeOut_ms = interTest_TimeOut_ms;
+            this.TimeOut_ms = callerTimeOut_ms;
 
             // Logs only when the limit was passed. The return value comes from readDone, so a read
             // that finishes on the last pass still returns true.

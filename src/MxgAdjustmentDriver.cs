@@ -1187,7 +1187,7 @@ using System.Text;
 
         public override void PowerOnPreset()
         {
-            int tempTimout = TimeOut_ms;
+            int callerTimeOut_ms = TimeOut_ms;
             LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "Presetting DUT ...", 30);
             // A 500 ms timeout makes each *OPC? attempt fail quickly while the instrument restarts
             // and does not answer.
@@ -1219,14 +1219,14 @@ using System.Text;
                 {
                     string err = "Error during DUT Power On Preset.  Failed to reestablish connection to DUT.";
                     LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, err);
-                    TimeOut_ms = tempTimout;
+                    TimeOut_ms = callerTimeOut_ms;
                     throw new Exception(err);
                 }
             } while (!opcAnswered);
             // After the first answer the instrument gets 3 s more before the caller's timeout is
             // restored.
             MiscUtils.sleep(3000);
-            TimeOut_ms = tempTimout;
+            TimeOut_ms = callerTimeOut_ms;
             LoggingUtils.WriteTextBasedOnVerbosity(LogVerbosityEnum.Normal, "DUT Preset");
         }
         #region MultiModule Support
@@ -1253,8 +1253,7 @@ using System.Text;
             //Need to Query the EXT PC Board to generate the hardware ID
             if (moduleName == MxgBoardNameEnum.EXT)
             {
-                string deviceType = QueryDevice("FREQ:EXT:HWID?"); 
-                return deviceType;
+                return QueryDevice("FREQ:EXT:HWID?");
             }
             else
             {
